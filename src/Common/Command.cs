@@ -220,7 +220,6 @@ namespace MireTec.Common
                 Host = model.Host,
                 EnableSsl = isGmail,
                 DeliveryMethod = SmtpDeliveryMethod.Network,
-                UseDefaultCredentials = true,
                 Credentials = new NetworkCredential(fromMailAddress.Address, model.PasswordEmailFrom)
             };
             var bodyMail = MvcHtmlString.Create(model.EmailBody);

@@ -72,7 +72,7 @@ namespace MireTec.Controllers
                 mail.AppendFormat("<br/><b>Tựa đề: {0}</b>", HttpUtility.HtmlEncode(Tua));
                 mail.AppendFormat("<br/><b>Nội dung:<b> <br/><p>{0}</p>", HttpUtility.HtmlEncode(NoiDung));
                 mailtoSite.EmailBody = mail.ToString();
-                mailtoSite.PasswordEmailFrom = GetConfigData().EmailPassword;
+                mailtoSite.PasswordEmailFrom = GetConfigData().Password;
                 mailtoSite.Host = GetConfigData().Server;
                 Command.SendEmail(mailtoSite);
             }
@@ -84,13 +84,13 @@ namespace MireTec.Controllers
             return View(info);
         }
 
-        public ConfigData GetConfigData()
+        public ConfigModel GetConfigData()
         {
-            ConfigData modelConfig = new ConfigData();
+            ConfigModel modelConfig = new ConfigModel();
             var listParam = unitOfWork.ConfigRepository.GetConfigs().ToList();
             modelConfig.EmailSite = listParam.SingleOrDefault(p => p.Id.Equals("EmailSite")).Value;
             modelConfig.EmailSend = listParam.SingleOrDefault(p => p.Id.Equals("EmailSend")).Value;
-            modelConfig.EmailPassword = listParam.SingleOrDefault(p => p.Id.Equals("PasswordEmail")).Value;
+            modelConfig.Password = listParam.SingleOrDefault(p => p.Id.Equals("PasswordEmail")).Value;
             modelConfig.Server = listParam.SingleOrDefault(p => p.Id.Equals("Server")).Value;
             return modelConfig;
         }

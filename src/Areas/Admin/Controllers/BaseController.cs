@@ -20,7 +20,7 @@ namespace MireTec.Areas.Admin.Controllers
                 Thread.CurrentThread.CurrentCulture = new CultureInfo(user.LanguageAbbreviation);
                 Thread.CurrentThread.CurrentUICulture = Thread.CurrentThread.CurrentCulture;
                 // Any abbreviation other than "vi-VN" is treated as English.
-                Session["lang"] = user.LanguageAbbreviation == "vi-VN" ? Common.LanguageConstants.VIET_NAM : Common.LanguageConstants.ENGLISH;
+                Session["lang"] = user.LanguageAbbreviation == "vi-VN" ? Common.LanguageConstants.Vietnamese : Common.LanguageConstants.English;
             }
             base.ExecuteCore();
         }

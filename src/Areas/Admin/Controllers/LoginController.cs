@@ -10,7 +10,6 @@ using System.Text;
 using System.Threading;
 using System.Web;
 using System.Web.Mvc;
-using MireTec.Areas.Admin.Resources;
 
 namespace MireTec.Areas.Admin.Controllers
 {
@@ -118,7 +117,7 @@ namespace MireTec.Areas.Admin.Controllers
                 body.Append("<img src='" + logo + "/theme/_img/logo.png'>");
                 body.AppendFormat("<h2>Mật khẩu mới của bạn trên " + logo + "  là {0}</h2><br>", passwordNew);
                 emailModel.EmailBody = body.ToString();
-                emailModel.PasswordEmailFrom = GetConfigData().EmailPassword;
+                emailModel.PasswordEmailFrom = GetConfigData().Password;
                 emailModel.Host = GetConfigData().Server;
                 Command.SendEmail(emailModel);
                 #endregion
@@ -135,13 +134,13 @@ namespace MireTec.Areas.Admin.Controllers
             return RedirectToAction("Index", "Login");
         }
 
-        public ConfigData GetConfigData()
+        public ConfigModel GetConfigData()
         {
-            var config = new ConfigData();
+            var config = new ConfigModel();
             var configs = unitOfWork.ConfigRepository.GetConfigs().ToList();
             config.EmailSite = configs.SingleOrDefault(p => p.Id.Equals("EmailSite")).Value;
             config.EmailSend = configs.SingleOrDefault(p => p.Id.Equals("EmailSend")).Value;
-            config.EmailPassword = configs.SingleOrDefault(p => p.Id.Equals("PasswordEmail")).Value;
+            config.Password = configs.SingleOrDefault(p => p.Id.Equals("PasswordEmail")).Value;
             config.Server = configs.SingleOrDefault(p => p.Id.Equals("Server")).Value;
             return config;
         }

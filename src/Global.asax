@@ -1,0 +1,1 @@
+<%@ Application Codebehind="Global.asax.cs" Inherits="MireTec.MvcApplication" Language="C#" %>
