@@ -38,11 +38,12 @@ CREATE TABLE users (
     LanguageAbbreviation text
 );
 
+-- Products are deleted softly (IsDeleted), so their category and type may go while they keep the Ids.
 CREATE TABLE product (
     Id serial PRIMARY KEY,
     SerialNumber text,
-    IdCategory integer REFERENCES category (Id),
-    Type integer REFERENCES producttype (Id),
+    IdCategory integer,
+    Type integer,
     Quantity integer,
     QuantitySaled integer,
     Viewer integer,
