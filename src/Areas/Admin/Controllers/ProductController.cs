@@ -515,11 +515,11 @@ namespace MireTec.Areas.Admin.Controllers
 
             ProductImage productImage = unitOfWork.ProductImageRepository.GetProductImageByID(id);
 
-            string fullPath = Server.MapPath("~/Images/Product/" + productImage.IdProduct + "/" + productImage.Image);
+            string fullPath = Server.MapPath("~/Images/product/" + productImage.IdProduct + "/" + productImage.Image);
 
-            string thumb = Server.MapPath("~/Images/Product/" + productImage.IdProduct + "/thumb/" + productImage.Image);
+            string thumb = Server.MapPath("~/Images/product/" + productImage.IdProduct + "/thumb/" + productImage.Image);
 
-            string medium = Server.MapPath("~/Images/Product/" + productImage.IdProduct + "/medium/" + productImage.Image);
+            string medium = Server.MapPath("~/Images/product/" + productImage.IdProduct + "/medium/" + productImage.Image);
 
             Command.DeleteFile(fullPath);
 
@@ -547,15 +547,15 @@ namespace MireTec.Areas.Admin.Controllers
 
             {
 
-                string fullPath = Server.MapPath("~/Images/Product/" + item.IdProduct + "/" + item.Image);
+                string fullPath = Server.MapPath("~/Images/product/" + item.IdProduct + "/" + item.Image);
 
                 Command.DeleteFile(fullPath);
 
-                fullPath = Server.MapPath("~/Images/Product/" + item.IdProduct + "/thumb/" + item.Image);
+                fullPath = Server.MapPath("~/Images/product/" + item.IdProduct + "/thumb/" + item.Image);
 
                 Command.DeleteFile(fullPath);
 
-                fullPath = Server.MapPath("~/Images/Product/" + item.IdProduct + "/medium/" + item.Image);
+                fullPath = Server.MapPath("~/Images/product/" + item.IdProduct + "/medium/" + item.Image);
 
                 Command.DeleteFile(fullPath);
 
