@@ -15,7 +15,7 @@ if [ -z "$(su postgres -c "psql -tAc \"SELECT 1 FROM pg_roles WHERE rolname = 'm
     PGPASSWORD=miretec psql -q -h localhost -U miretec -d miretec -v ON_ERROR_STOP=1 -f "$root/db/schema.sql" -f "$root/db/seed.sql"
 fi
 
-stop() { [ -f "$run/$1.pid" ] && kill "$(cat "$run/$1.pid")" 2>/dev/null; rm -f "$run/$1.pid"; }
+stop() { [ -f "$run/$1.pid" ] && kill "$(cat "$run/$1.pid")" 2>/dev/null || true; rm -f "$run/$1.pid"; }
 stop smtp; stop fastcgi; stop nginx
 sleep 1
 
