@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Drawing;
-using System.Drawing.Imaging;
 using System.IO;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -10,23 +8,6 @@ namespace MireTec.Tests
 {
     public class NewsTests
     {
-        private static FileInfo Png()
-        {
-            var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N").Substring(0, 8) + ".png");
-            using (var bitmap = new Bitmap(300, 200))
-            {
-                Graphics.FromImage(bitmap).Clear(Color.Red);
-                bitmap.Save(path, ImageFormat.Png);
-            }
-            return new FileInfo(path);
-        }
-
-        /// <summary>The Id of the row showing text in an Index page.</summary>
-        private static string Id(string html, string text)
-        {
-            return Regex.Match(html, "<td>" + Regex.Escape(text) + "</td>[\\s\\S]*?Edit\\?id=(\\d+)").Groups[1].Value;
-        }
-
         private static string Row(string html, string id)
         {
             return Regex.Match(html, "<tr>\\s*<td>" + id + "</td>[\\s\\S]*?</tr>").Value;
@@ -73,12 +54,12 @@ namespace MireTec.Tests
             var attached = new FileInfo(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".txt"));
             File.WriteAllText(attached.FullName, "tài liệu");
 
-            site.Post("/Admin/News/Create", "Title", title, "IdNewsCategory", mine, "Content", content, "files", Png(), "files", attached);
+            site.Post("/Admin/News/Create", "Title", title, "IdNewsCategory", mine, "Content", content, "files", Site.Png(300, 200), "files", attached);
             var list = site.Get("/Admin/News/Index?newsCateId=" + mine);
             Assert.Contains("href=\"/Admin/News/Index?newsCateId=" + mine + "\"", list);
-            string id = Id(list, title);
+            string id = Site.RowId(list, title);
             Assert.NotEqual("", id);
-            Assert.Equal("", Id(site.Get("/Admin/News/Index?newsCateId=" + other), title));
+            Assert.Equal("", Site.RowId(site.Get("/Admin/News/Index?newsCateId=" + other), title));
             Assert.NotEmpty(Directory.GetFiles(Path.Combine(Site.RepoDir, "src", "Files", "news"), attached.Name, SearchOption.AllDirectories));
 
             Assert.Equal("\"ishot btn btn-circle btn-warning\"", site.Post("/Admin/News/IsHot?id=" + id));
@@ -114,8 +95,8 @@ namespace MireTec.Tests
             var site = new Site();
             site.Login();
             var name = Site.Unique("Slider");
-            site.Post("/Admin/SliderPartner/Create", "Name", name, "files", Png());
-            string id = Id(site.Get("/Admin/SliderPartner/Index"), name);
+            site.Post("/Admin/SliderPartner/Create", "Name", name, "files", Site.Png(300, 200));
+            string id = Site.RowId(site.Get("/Admin/SliderPartner/Index"), name);
             Assert.NotEqual("", id);
 
             var edit = site.Get("/Admin/SliderPartner/Edit?id=" + id);

@@ -1,5 +1,4 @@
 using System.Drawing;
-using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -35,13 +34,6 @@ namespace MireTec.Tests
             var m = Regex.Match(html, "name=\"" + name + "\" type=\"hidden\" value=\"([^\"]*)\"");
             Assert.True(m.Success, name);
             return m.Groups[1].Value;
-        }
-
-        private static FileInfo Png(int width, int height)
-        {
-            var file = new FileInfo(Path.Combine(Path.GetTempPath(), Site.Unique("sp").Replace(' ', '_') + ".png"));
-            using (var bitmap = new Bitmap(width, height)) bitmap.Save(file.FullName, ImageFormat.Png);
-            return file;
         }
 
         private static int Width(string path)
@@ -102,7 +94,7 @@ namespace MireTec.Tests
         public void ImagesAreSavedInThreeSizesBecomeAvatarAndAreDeletedWithTheProduct()
         {
             string id = CreateProduct(Site.Unique("SP")), dir = Path.Combine(Site.RepoDir, "src", "Images", "product", id);
-            Assert.Equal("true", site.Post(Url + "Upload?id=" + id, "files", Png(800, 400), "files", Png(500, 500)));
+            Assert.Equal("true", site.Post(Url + "Upload?id=" + id, "files", Site.Png(800, 400), "files", Site.Png(500, 500)));
             var edit = site.Get(Url + "Edit/" + id);
             var names = Regex.Matches(edit, "src=\"/Images/product/" + id + "/thumb/([^\"]+)\"").Cast<Match>().Select(m => m.Groups[1].Value).ToList();
             var ids = Regex.Matches(edit, "DeleteImageById\\?id=(\\d+)").Cast<Match>().Select(m => m.Groups[1].Value).ToList();

@@ -1,6 +1,4 @@
 using System;
-using System.Drawing;
-using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -12,18 +10,12 @@ namespace MireTec.Tests
 {
     public class PublicTests
     {
-        private static string Id(Site site, string controller, string text)
-        {
-            return Regex.Match(site.Get("/Admin/" + controller + "/Index"), "<td>" + Regex.Escape(text) + "</td>[\\s\\S]*?Edit\\?id=(\\d+)").Groups[1].Value;
-        }
-
         [Fact]
         public void HomePageListsActiveProductsHotNewsAndSlidersOnly()
         {
             var site = new Site();
             site.Login();
-            var png = new FileInfo(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".png"));
-            using (var bitmap = new Bitmap(60, 30)) bitmap.Save(png.FullName, ImageFormat.Png);
+            var png = Site.Png(60, 30);
             string category = Site.Unique("Danh mục"), categoryId = CatalogueTests.Create(site, "Category", category),
                 type = CatalogueTests.Create(site, "ProductType", Site.Unique("Dòng"));
             string[] kinds = { "Product", "News", "SliderPartner" };
@@ -37,12 +29,12 @@ namespace MireTec.Tests
                 title =>
                 {
                     site.Post("/Admin/News/Create", "Title", title, "Content", "<p>Gạo <b>mới</b> về</p>", "IsHot", "true", "files", png, "files", png);
-                    return Id(site, "News", title);
+                    return Site.RowId(site.Get("/Admin/News/Index"), title);
                 },
                 name =>
                 {
                     site.Post("/Admin/SliderPartner/Create", "Name", name, "files", png);
-                    return Id(site, "SliderPartner", name);
+                    return Site.RowId(site.Get("/Admin/SliderPartner/Index"), name);
                 }
             };
             // Of each kind one row stays active and one is switched off.

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
-using System.Drawing;
-using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -64,8 +62,7 @@ namespace MireTec.Tests
         {
             var site = new Site();
             site.Login();
-            var png = new FileInfo(Path.Combine(Path.GetTempPath(), "logo.png"));
-            using (var bitmap = new Bitmap(40, 20)) bitmap.Save(png.FullName, ImageFormat.Png);
+            var png = Site.Png(40, 20);
             var folder = Path.Combine(Site.RepoDir, "src", "Images", "Logo");
 
             var first = Read(Save(site, Read(site.Get(Config)), logo: png));

@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -95,6 +97,20 @@ namespace MireTec.Tests
         {
             return new DirectoryInfo(MailDir).GetFiles().Where(f => f.LastWriteTimeUtc >= time)
                 .OrderBy(f => f.LastWriteTimeUtc).Select(f => File.ReadAllText(f.FullName)).ToList();
+        }
+
+        /// <summary>A new PNG file of that size in the temporary folder.</summary>
+        public static FileInfo Png(int width, int height)
+        {
+            var file = new FileInfo(Path.Combine(Path.GetTempPath(), Unique("img").Replace(' ', '_') + ".png"));
+            using (var bitmap = new Bitmap(width, height)) bitmap.Save(file.FullName, ImageFormat.Png);
+            return file;
+        }
+
+        /// <summary>The Id of the row showing text in an admin Index page (from its Edit link), or "".</summary>
+        public static string RowId(string html, string text)
+        {
+            return Regex.Match(html, "<td>" + Regex.Escape(text) + "</td>[\\s\\S]*?Edit\\?id=(\\d+)").Groups[1].Value;
         }
 
         public static string Unique(string prefix)
