@@ -43,9 +43,11 @@ namespace MireTec.Common
         public static void SaveImage(string path, string imageSave, HttpPostedFileBase filePost)
         {
             Command.CreateFolder(path);
-            Image image = Image.FromStream(filePost.InputStream);
-            Bitmap thumb = new Bitmap(image);
-            thumb.Save(path + "/" + imageSave);
+            using (Image image = Image.FromStream(filePost.InputStream))
+            using (Bitmap thumb = new Bitmap(image))
+            {
+                thumb.Save(path + "/" + imageSave);
+            }
         }
         public static string GetNameImage(HttpPostedFileBase input)
         {
@@ -82,15 +84,14 @@ namespace MireTec.Common
             Command.CreateFolder(thumbForler);
             Command.CreateFolder(mediumForder);
 
-            Image image = Image.FromStream(filePost.InputStream);
-            Bitmap imageOrigin = new Bitmap(image);
-            Bitmap thumb = Command.GetThumbnail(image, module);
-            Bitmap medium = Command.GetImageMedium(image, module);
-            Bitmap largge = Command.GetImageLage(image, module);
-
-            thumb.Save(thumbForler + "/" + imageSave);
-            medium.Save(mediumForder + "/" + imageSave);
-            largge.Save(path + "/" + imageSave);
+            using (Image image = Image.FromStream(filePost.InputStream))
+            using (Bitmap imageOrigin = new Bitmap(image), thumb = Command.GetThumbnail(image, module),
+                medium = Command.GetImageMedium(image, module), largge = Command.GetImageLage(image, module))
+            {
+                thumb.Save(thumbForler + "/" + imageSave);
+                medium.Save(mediumForder + "/" + imageSave);
+                largge.Save(path + "/" + imageSave);
+            }
         }
 
         public static Bitmap GetThumbnail(Image img, string module)

@@ -88,10 +88,10 @@ namespace MireTec.Controllers
         {
             ConfigModel modelConfig = new ConfigModel();
             var listParam = unitOfWork.ConfigRepository.GetConfigs().ToList();
-            modelConfig.EmailSite = listParam.SingleOrDefault(p => p.Id.Equals("EmailSite")).Value;
-            modelConfig.EmailSend = listParam.SingleOrDefault(p => p.Id.Equals("EmailSend")).Value;
-            modelConfig.Password = listParam.SingleOrDefault(p => p.Id.Equals("PasswordEmail")).Value;
-            modelConfig.Server = listParam.SingleOrDefault(p => p.Id.Equals("Server")).Value;
+            modelConfig.EmailSite = listParam.SingleOrDefault(p => p.Id.Equals("EmailSite"))?.Value;
+            modelConfig.EmailSend = listParam.SingleOrDefault(p => p.Id.Equals("EmailSend"))?.Value;
+            modelConfig.Password = listParam.SingleOrDefault(p => p.Id.Equals("PasswordEmail"))?.Value;
+            modelConfig.Server = listParam.SingleOrDefault(p => p.Id.Equals("Server"))?.Value;
             return modelConfig;
         }
         #region Action Child

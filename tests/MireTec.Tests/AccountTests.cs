@@ -18,7 +18,7 @@ namespace MireTec.Tests
             {
                 var site = new Site();
                 site.Post("/Admin/Login/ForgotPass", "email", SiteEmail);
-                Assert.Equal("/Admin/Login/Index", site.LastPath);
+                Assert.Equal("/Admin", site.LastPath);
                 mailed = MailedPassword(since);
                 Assert.NotNull(mailed);
                 Assert.Contains("Đăng xuất", site.Login(mailed));
@@ -43,7 +43,7 @@ namespace MireTec.Tests
             var site = new Site();
             Assert.Contains("name=\"email\"", site.Get("/Admin/Login/ForgotPass"));
             Assert.Contains("Email không tồn tại", site.Post("/Admin/Login/ForgotPass", "email", "nobody@example.com"));
-            Assert.Equal("/Admin/Login/Index", site.LastPath);
+            Assert.Equal("/Admin", site.LastPath);
             Assert.Contains("Đăng xuất", site.Login());
         }
 
@@ -68,9 +68,9 @@ namespace MireTec.Tests
             Assert.Contains("/Admin/Login/Logout", page);
 
             site.Get("/Admin/Login/Logout");
-            Assert.Equal("/Admin/Login/Index", site.LastPath);
+            Assert.Equal("/Admin", site.LastPath);
             site.Get("/Admin/User/Index");
-            Assert.Equal("/Admin/Login/Index", site.LastPath);
+            Assert.Equal("/Admin", site.LastPath);
         }
 
         /// <summary>The password in the newest forgot-password mail since the time (bodies are base64).</summary>

@@ -12,7 +12,7 @@ namespace MireTec.Tests
             Assert.Equal("/Admin/Login/Index", site.LastPath);
 
             Assert.Contains("Danh mục sản phẩm", site.Login());
-            Assert.Equal("/Admin/Home/Index", site.LastPath);
+            Assert.Equal("/Admin/Home", site.LastPath);
         }
 
         [Fact]
@@ -20,7 +20,7 @@ namespace MireTec.Tests
         {
             var site = new Site();
             Assert.Contains("name=\"Password\"", site.Get("/Admin/Category/Index"));
-            Assert.Equal("/Admin/Login/Index", site.LastPath);
+            Assert.Equal("/Admin", site.LastPath);
         }
     }
 }

@@ -56,11 +56,12 @@ namespace MireTec.Tests
 
             site.Post("/Admin/News/Create", "Title", title, "IdNewsCategory", mine, "Content", content, "files", Site.Png(300, 200), "files", attached);
             var list = site.Get("/Admin/News/Index?newsCateId=" + mine);
-            Assert.Contains("href=\"/Admin/News/Index?newsCateId=" + mine + "\"", list);
+            Assert.Contains("href=\"/Admin/News?newsCateId=" + mine + "\"", list);
             string id = Site.RowId(list, title);
             Assert.NotEqual("", id);
             Assert.Equal("", Site.RowId(site.Get("/Admin/News/Index?newsCateId=" + other), title));
-            Assert.NotEmpty(Directory.GetFiles(Path.Combine(Site.RepoDir, "src", "Files", "news"), attached.Name, SearchOption.AllDirectories));
+            string attachedPath = Path.Combine(Site.RepoDir, "src", "Files", "news", id, attached.Name);
+            Assert.True(File.Exists(attachedPath));
 
             Assert.Equal("\"ishot btn btn-circle btn-warning\"", site.Post("/Admin/News/IsHot?id=" + id));
 
@@ -85,6 +86,7 @@ namespace MireTec.Tests
             Assert.Contains("status btn btn-circle btn-default", row);
             Assert.Equal("true", site.Post("/Admin/News/Delete?id=" + id));
             Assert.Equal("", Row(site.Get("/Admin/News/Index"), id));
+            Assert.False(File.Exists(attachedPath));
             site.Post("/Admin/NewsCategory/Delete?id=" + mine);
             site.Post("/Admin/NewsCategory/Delete?id=" + other);
         }

@@ -20,11 +20,11 @@ namespace MireTec.Tests
         }
 
         /// <summary>Creates a product through the Create form and returns its Id (Create leads to Edit/{id}#Image).</summary>
-        private string CreateProduct(string serial)
+        private string CreateProduct(string serial, string price = "15000")
         {
             Assert.Contains("name=\"GiongLua\"", site.Get(Url + "Create"));
             site.Post(Url + "Create", "Category", category, "ProductType", type, "SerialNumber", serial, "GiongLua", "ST25",
-                "VungTrong", "Sóc Trăng", "DoAm", "14%", "TiLeTam", "5%", "BaoBi", "50kg", "TachMau", "Có", "Price", "15000",
+                "VungTrong", "Sóc Trăng", "DoAm", "14%", "TiLeTam", "5%", "BaoBi", "50kg", "TachMau", "Có", "Price", price,
                 "DacTinh", "Thơm", "Quantity", "30", "IsNew", "true", "IsNew", "false", "IsSale", "false");
             return Regex.Match(site.LastPath, "^/Admin/Product/Edit/(\\d+)$").Groups[1].Value;
         }
@@ -62,7 +62,7 @@ namespace MireTec.Tests
                 "SerialNumber", serial, "GiongLua", "OM5451", "VungTrong", "Long An", "DoAm", "15%", "TiLeTam", "10%", "BaoBi", "25kg",
                 "TachMau", "Không", "Price", "18000", "DacTinh", "Dẻo", "Quantity", "40", "IsNew", "false", "IsSale", "true", "IsSale", "false" });
             site.Post(Url + "Edit?id=" + id, fields.ToArray());
-            Assert.Equal(Url + "Index", site.LastPath);
+            Assert.Equal("/Admin/Product", site.LastPath);
 
             details = site.Get(Url + "Details/" + id);
             foreach (var text in new[] { "OM5451", "Long An", "15%", "10%", "25kg", "Không", "18000", "Dẻo", "40" })
@@ -74,6 +74,16 @@ namespace MireTec.Tests
             Assert.Contains("btn-success\" data-post=\"" + Url + "Active?id=" + id + "\"", index);
             Assert.Contains("btn-warning\" data-post=\"" + Url + "IsHot?id=" + id + "\"", index);
             Assert.Contains("value=\"7\" data-post=\"" + Url + "SaveSort?id=" + id + "\"", index);
+        }
+
+        [Fact]
+        public void BlankPriceIsSavedAsZeroByCreateAndEdit()
+        {
+            string serial = Site.Unique("SP"), id = CreateProduct(serial, "");
+            Assert.NotEqual("", id);
+            Assert.Contains("<th>Giá bán</th><td>0</td>", site.Get(Url + "Details/" + id));
+            site.Post(Url + "Edit?id=" + id, "Id", id, "Category", category, "ProductType", type, "SerialNumber", serial, "Price", "", "IsDeleted", "false");
+            Assert.Equal("/Admin/Product", site.LastPath);
         }
 
         [Fact]
@@ -108,6 +118,9 @@ namespace MireTec.Tests
             edit = site.Get(Url + "Edit/" + id);
             Assert.Contains("IsAvatar?id=" + ids[0] + "&preId=" + ids[1] + "\"", edit);
             Assert.DoesNotContain("IsAvatar?id=" + ids[1], edit);
+
+            Assert.Equal(System.Net.HttpStatusCode.NotFound, site.Status(Url + "DeleteProductImage?productId=" + id));
+            Assert.True(File.Exists(Path.Combine(dir, names[0])));
 
             Assert.Equal("true", site.Post(Url + "DeleteImageById?id=" + ids[0]));
             Assert.DoesNotContain(names[0], site.Get(Url + "Edit/" + id));

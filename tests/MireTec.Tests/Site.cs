@@ -39,6 +39,12 @@ namespace MireTec.Tests
             return Read(client.GetAsync(path).Result);
         }
 
+        /// <summary>The status code of a GET, whatever it is.</summary>
+        public HttpStatusCode Status(string path)
+        {
+            return client.GetAsync(path).Result.StatusCode;
+        }
+
         /// <summary>Posts name/value pairs as a form; a value that is a FileInfo is sent as a file.</summary>
         public string Post(string path, params object[] fields)
         {

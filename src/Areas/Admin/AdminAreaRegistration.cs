@@ -15,12 +15,12 @@ namespace MireTec.Areas.Admin
         public override void RegisterArea(AreaRegistrationContext context) 
         {
             // Order matters: this two-segment route is tried first, and bare "Admin/" lands on
-            // Index/Login. Namespaces restrict matching to admin controllers, avoiding clashes
+            // Login/Index. Namespaces restrict matching to admin controllers, avoiding clashes
             // with same-named root controllers.
             context.MapRoute(
                 "Admin_default",
                 "Admin/{controller}/{action}",
-                new { action = "Login", controller = "Index" },new string[] {"MireTec.Areas.Admin.Controllers"}
+                new { action = "Index", controller = "Login" },new string[] {"MireTec.Areas.Admin.Controllers"}
             );
 
             // Three-segment URLs with an id fall through to here; action defaults to Index.

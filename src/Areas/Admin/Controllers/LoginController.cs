@@ -162,8 +162,8 @@ namespace MireTec.Areas.Admin.Controllers
                 cookie = new HttpCookie("MireTec_culture");
                 cookie.HttpOnly = false;
                 cookie.Value = culture;
-                cookie.Expires = DateTime.Now.AddYears(1);
             }
+            cookie.Expires = DateTime.Now.AddYears(1);
             Response.Cookies.Add(cookie);
         }
 

@@ -86,6 +86,10 @@ namespace MireTec.Areas.Admin.Controllers
         {
             DeleteModel dm = new DeleteModel();
             var newscategory = unitOfWork.NewsCategoryRepository.GetNewsCategoryByID(id);
+            if (newscategory == null)
+            {
+                return HttpNotFound();
+            }
             if (newscategory.News.ToList().Count > 0)
             {
                 dm.result = false;

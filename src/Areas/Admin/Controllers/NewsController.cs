@@ -39,6 +39,14 @@ namespace MireTec.Areas.Admin.Controllers
         [ValidateInput(false)]
         public ActionResult Create(News news, IEnumerable<HttpPostedFileBase> files)
         {
+            // insert database first: the attached file's folder is named by the new Id
+            news.Active = true;
+            news.DateCreate = DateTime.Now;
+            news.DateUpdate = DateTime.Now;
+
+            unitOfWork.NewsRepository.InsertNews(news);
+            unitOfWork.NewsRepository.Save();
+
             if (files != null)
             {
                 try
@@ -50,7 +58,7 @@ namespace MireTec.Areas.Admin.Controllers
                         string fileName = Command.GetNameImage(file);
                         var path = Server.MapPath("~/Images/news/");
                         // delete image current
-                        Command.DeleteFile(string.Format("{0}\\{1}", path, news.Image));
+                        Command.DeleteFile(string.Format("{0}\\{1}", path, System.IO.Path.GetFileName(news.Image)));
 
                         Command.SaveImage(path, fileName, file, "news");
                         news.Image = fileName;
@@ -63,7 +71,7 @@ namespace MireTec.Areas.Admin.Controllers
                         string fileName = file.FileName;
                         var path = Server.MapPath("~/Files/news/" + news.Id);
                         // delete file current
-                        Command.DeleteFile(string.Format("{0}\\{1}", path, news.AttachedFile));
+                        Command.DeleteFile(string.Format("{0}\\{1}", path, System.IO.Path.GetFileName(news.AttachedFile)));
 
                         Command.SaveFile(path, fileName, file);
                         news.AttachedFile = fileName;
@@ -75,12 +83,7 @@ namespace MireTec.Areas.Admin.Controllers
                 }
             }
 
-            // insert database
-            news.Active = true;
-            news.DateCreate = DateTime.Now;
-            news.DateUpdate = DateTime.Now;
-
-            unitOfWork.NewsRepository.InsertNews(news);
+            unitOfWork.NewsRepository.UpdateNews(news);
             unitOfWork.NewsRepository.Save();
 
             return RedirectToAction("Index");
@@ -116,7 +119,7 @@ namespace MireTec.Areas.Admin.Controllers
                         string fileName = Command.GetNameImage(file);
                         var path = Server.MapPath("~/Images/news");
                         // delete image current
-                        Command.DeleteFile(string.Format("{0}\\{1}", path, news.Image));
+                        Command.DeleteFile(string.Format("{0}\\{1}", path, System.IO.Path.GetFileName(news.Image)));
 
                         Command.SaveImage(path, fileName, file, "news");
                         news.Image = fileName;
@@ -129,7 +132,7 @@ namespace MireTec.Areas.Admin.Controllers
                         string fileName = file.FileName;
                         var path = Server.MapPath("~/Files/news/" + news.Id);
                         // delete file current
-                        Command.DeleteFile(string.Format("{0}\\{1}", path, news.AttachedFile));
+                        Command.DeleteFile(string.Format("{0}\\{1}", path, System.IO.Path.GetFileName(news.AttachedFile)));
 
                         Command.SaveFile(path, fileName, file);
                         news.AttachedFile = fileName;
@@ -193,13 +196,13 @@ namespace MireTec.Areas.Admin.Controllers
             }
 
             // Delete image
-            string path =  Server.MapPath("~/Images/news/" + news.Id + "/" + news.Image);
+            string path =  Server.MapPath("~/Images/news/" + news.Image);
             Command.DeleteFile(path);
             path = Server.MapPath("~/Images/news/thumb/" + news.Image);
             Command.DeleteFile(path);
             path = Server.MapPath("~/Images/news/medium/" + news.Image);
             Command.DeleteFile(path);
-            path = Server.MapPath("~/files/news/" + news.Id + "/" + news.AttachedFile);
+            path = Server.MapPath("~/Files/news/" + news.Id + "/" + news.AttachedFile);
             Command.DeleteFile(path);
 
             // delete database

@@ -125,7 +125,7 @@ namespace MireTec.Areas.Admin.Controllers
 
             string tachMau = form["TachMau"];
 
-            double price = form["Price"] == null ? 0 : double.Parse(form["Price"]);
+            double price = string.IsNullOrEmpty(form["Price"]) ? 0 : double.Parse(form["Price"]);
 
             string dacTinh = form["DacTinh"];
 
@@ -219,7 +219,7 @@ namespace MireTec.Areas.Admin.Controllers
 
                 string tachMau = form["TachMau"];
 
-                double price = form["Price"] == null ? 0 : double.Parse(form["Price"]);
+                double price = string.IsNullOrEmpty(form["Price"]) ? 0 : double.Parse(form["Price"]);
 
                 string dacTinh = form["DacTinh"];
 
@@ -515,6 +515,14 @@ namespace MireTec.Areas.Admin.Controllers
 
             ProductImage productImage = unitOfWork.ProductImageRepository.GetProductImageByID(id);
 
+            if (productImage == null)
+
+            {
+
+                return HttpNotFound();
+
+            }
+
             string fullPath = Server.MapPath("~/Images/product/" + productImage.IdProduct + "/" + productImage.Image);
 
             string thumb = Server.MapPath("~/Images/product/" + productImage.IdProduct + "/thumb/" + productImage.Image);
@@ -536,6 +544,8 @@ namespace MireTec.Areas.Admin.Controllers
             return Json(true);
 
         }
+
+        [NonAction]
 
         public void DeleteProductImage(int productId)
 

@@ -55,7 +55,7 @@ namespace MireTec.Areas.Admin.Controllers
                     {
                         var nameImage = Command.GetNameImage(large);
                         string pathSlider = Server.MapPath("~/Images/SliderPartner");
-                        Command.DeleteFile(String.Format("{0}\\{1}", pathSlider, SliderPartner.Image));
+                        Command.DeleteFile(String.Format("{0}\\{1}", pathSlider, System.IO.Path.GetFileName(SliderPartner.Image)));
                         Command.SaveImage(pathSlider, nameImage, large, "slider");
                         SliderPartner.Image = nameImage;
                     }
@@ -100,7 +100,7 @@ namespace MireTec.Areas.Admin.Controllers
                     {
                         var nameImage = Command.GetNameImage(large);
                         string pathSlider = Server.MapPath("~/Images/SliderPartner");
-                        Command.DeleteFile(String.Format("{0}\\{1}", pathSlider, SliderPartner.Image));
+                        Command.DeleteFile(String.Format("{0}\\{1}", pathSlider, System.IO.Path.GetFileName(SliderPartner.Image)));
                         Command.SaveImage(pathSlider, nameImage, large, "slider");
                         SliderPartner.Image = nameImage;
                     }
@@ -142,11 +142,11 @@ namespace MireTec.Areas.Admin.Controllers
             {
                 return HttpNotFound();
             }
-            var path = Server.MapPath(String.Format("~/Images/SliderPartner/{0}/{1}", sliderPartner.Id, sliderPartner.Image));
+            var path = Server.MapPath(String.Format("~/Images/SliderPartner/{0}", sliderPartner.Image));
             Command.DeleteFile(path);
-            path = Server.MapPath(String.Format("~/Images/SliderPartner/{0}/thumb/{1}", sliderPartner.Id, sliderPartner.Image));
+            path = Server.MapPath(String.Format("~/Images/SliderPartner/thumb/{0}", sliderPartner.Image));
             Command.DeleteFile(path);
-            path = Server.MapPath(String.Format("~/Images/SliderPartner/{0}/medium/{1}", sliderPartner.Id, sliderPartner.Image));
+            path = Server.MapPath(String.Format("~/Images/SliderPartner/medium/{0}", sliderPartner.Image));
             Command.DeleteFile(path);
 
             unitOfWork.SliderPartnerRepository.DeleteSliderPartner(id);
