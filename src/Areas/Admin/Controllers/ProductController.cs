@@ -291,13 +291,13 @@ namespace MireTec.Areas.Admin.Controllers
 
             }
 
-            product.IsHot = product.IsHot == null || product.IsHot == null ? true : !product.IsHot;
+            product.IsHot = product.IsHot == null ? true : !product.IsHot;
 
             unitOfWork.ProductRepository.UpdateProduct(product);
 
             unitOfWork.ProductRepository.Save();
 
-            return product.IsHot == true && product.IsHot == true ? Json("IsHot btn btn-circle btn-warning") : Json("IsHot btn btn-circle btn-default");
+            return product.IsHot == true ? Json("IsHot btn btn-circle btn-warning") : Json("IsHot btn btn-circle btn-default");
 
         }
 
@@ -321,13 +321,13 @@ namespace MireTec.Areas.Admin.Controllers
 
             }
 
-            product.Active = product.Active == null || product.Active == null ? true : !product.Active;
+            product.Active = product.Active == null ? true : !product.Active;
 
             unitOfWork.ProductRepository.UpdateProduct(product);
 
             unitOfWork.ProductRepository.Save();
 
-            return product.Active == true && product.Active == true ? Json("status btn btn-circle btn-success") : Json("status btn btn-circle btn-default");
+            return product.Active == true ? Json("status btn btn-circle btn-success") : Json("status btn btn-circle btn-default");
 
         }
 

@@ -129,7 +129,7 @@ namespace MireTec.Areas.Admin.Controllers
 
             unitOfWork.ProductTypeRepository.Save();
 
-            if (productType.Active == true && productType.Active == true)
+            if (productType.Active == true)
 
             {
 
