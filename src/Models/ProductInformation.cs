@@ -41,21 +41,21 @@ namespace MireTec.Models
             {
                 description = "";
             }
-            string[] am = description.Split('|');
+            string[] parts = description.Split('|');
             // Example: "A|B|C|D|E|F|G|H" fills the fields in the listed order. A stray '|' inside
             // a value makes nine parts, and the whole description is then dropped.
-            if (am.Length == 8)
+            if (parts.Length == 8)
             {
                 // Split never returns null elements, so these checks never change a value. Empty
                 // parts stay empty strings.
-                GiongLua = am[0] == null ? "" : am[0];
-                VungTrong = am[1] == null ? "" : am[1];
-                DoAm = am[2] == null ? "" : am[2];
-                TiLeTam = am[3] == null ? "" : am[3];
-                BaoBi = am[4] == null ? "" : am[4];
-                TachMau = am[5] == null ? "" : am[5];
-                GiaBan = am[6] == null ? "" : am[6];
-                DacTinh = am[7] == null ? "" : am[7];
+                GiongLua = parts[0] == null ? "" : parts[0];
+                VungTrong = parts[1] == null ? "" : parts[1];
+                DoAm = parts[2] == null ? "" : parts[2];
+                TiLeTam = parts[3] == null ? "" : parts[3];
+                BaoBi = parts[4] == null ? "" : parts[4];
+                TachMau = parts[5] == null ? "" : parts[5];
+                GiaBan = parts[6] == null ? "" : parts[6];
+                DacTinh = parts[7] == null ? "" : parts[7];
             }
             else
             {
