@@ -38,10 +38,10 @@ namespace MireTec.Areas.Admin.Controllers
                 {
                     if (!string.IsNullOrEmpty(file.FileName))
                     {
-                        // Example: 03:04:05.67 on 8 Jan 2024 gives "0304056701 0824" without the
-                        // space, i.e. "030405670108 24"; 12-hour hh means morning and afternoon
+                        // Example: 03:04:05.67 on 8 Jan 2024 gives "03040567010824"; 12-hour hh
+                        // means morning and afternoon
                         // uploads can produce the same name.
-                        var FileName = DateTime.Now.ToString("hhmmssffMMddyy"); ;
+                        var FileName = DateTime.Now.ToString("hhmmssffMMddyy");
                         var TargetLocation = Server.MapPath("~/Images/Logo");
                         var Extension = System.IO.Path.GetExtension(file.FileName);
                         var FullFileName = FileName + Extension;
